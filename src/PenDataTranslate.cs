@@ -74,7 +74,7 @@ namespace PenDataTranslate
         private void PenDataTranslate_Load(object sender, System.EventArgs e) {
             myInkCollector = new Microsoft.Ink.InkCollector(this.Handle);
             // Width is in ink-space units, so 100 is 1 mm.
-            myInkCollector.DefaultDrawingAttributes.Width = (float)MediumInkWidth;
+            myInkCollector.DefaultDrawingAttributes.Width = MediumInkWidth;
         }
         private bool CheckTxtFileVersion(StreamReader sr) {
             string line;
@@ -199,7 +199,7 @@ namespace PenDataTranslate
                     // The int is read as 0xAARRGGBB, so alpha is its high byte. -16777216
                     // (0xFF000000) is opaque black.
                     myStroke.DrawingAttributes.Color = Color.FromArgb(nColor);
-                    myStroke.DrawingAttributes.Width = (float)nWidth;
+                    myStroke.DrawingAttributes.Width = nWidth;
                 }
             }
         }
