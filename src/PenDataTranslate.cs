@@ -219,9 +219,8 @@ namespace PenDataTranslate
             if ( bLoad )
                 return;
             bLoad = true;
-            String strFn = strTxtFileName;
 
-            using (StreamReader sr = new StreamReader(strFn)) {
+            using (StreamReader sr = new StreamReader(strTxtFileName)) {
                 if (CheckTxtFileVersion(sr)) {
                     // No pen input is collected into the same Ink while the file's strokes are
                     // added.
