@@ -138,16 +138,16 @@ namespace PenDataTranslate
                 int i = 0;
                 foreach ( string token in tokens ) {
                     // Every token must be an integer, or a FormatException leaves this method.
-                    int point = Convert.ToInt32( token );
+                    int num = Convert.ToInt32( token );
                     if ( i == 0 ) {        // number of points per stroke
-                        nPoints = point;
+                        nPoints = num;
                     }
                     else if (i==1) {       // color of the stroke
-                        nColor = point;
+                        nColor = num;
                     }
                     else if ( i == 2 )  // width of the stroke
                     {
-                        nWidth = point;
+                        nWidth = num;
                     }
                     i++;
                 }
