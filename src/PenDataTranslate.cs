@@ -85,12 +85,9 @@ namespace PenDataTranslate
                 return false;
             if (line.Length == 0)
                 return false;
-            string[] tokens = null;
-            int j;
-            // Only the last pass counts: a count of 4 puts the rest of the line into the fourth
+            // A count of 4 puts the rest of the line into the fourth
             // token. So "StrokeDataToText Version 1 0 x" fails the "0" check.
-            for ( j = 1; j <= 4; j++ )
-                tokens = line.Split(charTok, j);
+            string[] tokens = line.Split(charTok, 4);
             if (tokens.Length != 4)
                 return false;
             int i = 0;
@@ -127,12 +124,9 @@ namespace PenDataTranslate
                     break;
                 if (line.Length == 0)
                     break;
-                string[] tokens = null;
-                int j;
-                // Only the last pass counts: the third token holds the rest of the line. "5 255 2"
+                // The third token holds the rest of the line. "5 255 2"
                 // gives 5 points, colour 255 and width 2.
-                for ( j = 1; j <= 3; j++ )
-                    tokens = line.Split(charTok, j);
+                string[] tokens = line.Split(charTok, 3);
                 if (tokens.Length != 3)
                     break;
                 int i = 0;
@@ -166,12 +160,9 @@ namespace PenDataTranslate
                     line = sr.ReadLine();
                     if (line == null)
                         break;
-                    string[] values = null;
-                    int m;
                     // A point line needs at least three fields. The third is parsed as well,
                     // though it is ignored.
-                    for ( m = 1; m <= 3; m++ )
-                        values = line.Split(charTok, m);
+                    string[] values = line.Split(charTok, 3);
                     if (values.Length != 3)
                         break;
                     Point tempPoint = new Point(0, 0);
